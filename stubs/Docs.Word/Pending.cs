@@ -1,0 +1,15 @@
+// Replacement of the Docs.Word document component, which can't be had: the readers and writers
+// that are not written yet (open issues). Reading answers null, which Form1 reports as unreadable.
+using System;
+
+namespace Docs.Word
+{
+    public partial class Document
+    {
+        public static Document ReadDOC(string FN) { return null; }
+        public static Document ReadRTF(string FN) { return null; }
+        public void WriteDOCX(string FN) { throw new NotSupportedException(".docx writing is not written yet"); }
+        public void WriteDOC(string FN) { throw new NotSupportedException(".doc writing is not written yet"); }
+        public void WriteRTF(string FN) { throw new NotSupportedException(".rtf writing is not written yet"); }
+    }
+}
