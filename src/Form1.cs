@@ -1066,10 +1066,11 @@ namespace Doc_Tree_Viewer
             PropsRTB.Text = Txt.ToString();
             if (HideNullProps.Checked)
             {
-                // PropsRTB.Text is read back rather than Txt because a RichTextBox returns its
-                // line breaks as a bare "\n". Splitting on '\n' then leaves no stray '\r' at the
-                // line ends, and the EndsWith tests below can match exactly.
-                string[] Lines = PropsRTB.Text.Split('\n');                
+                // PropsRTB.Text is read back rather than Txt. A RichTextBox on Windows returns its
+                // line breaks as a bare "\n", Mono's as they were set, so "\r\n" is folded to "\n".
+                // Splitting on '\n' then leaves no stray '\r' at the line ends, and the EndsWith
+                // tests below can match exactly.
+                string[] Lines = PropsRTB.Text.Replace("\r\n", "\n").Split('\n');                
                 for (int i = 0; i < Lines.Length; i++)
                 {
                     // A line is dropped only when the value follows the two-space separator and

@@ -286,7 +286,7 @@ namespace Docs.Word
             Textrun Cur = null;
             foreach (OpenXmlElement E0 in R.ChildElements)
             {
-                OpenXmlElement E = E0 is AlternateContent ? E0.FirstChild : E0;
+                OpenXmlElement E = E0 is AlternateContent ? E0.FirstChild?.FirstChild : E0;
                 Textrun Special = null;
                 if (E is W.Text || E is W.DeletedText || E is W.TabChar)
                 {

@@ -1,3 +1,5 @@
+using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 
@@ -18,6 +20,42 @@ namespace Doc_Tree_Viewer.Tests
         internal static object Call(object O, string Name, params object[] Args)
         {
             return O.GetType().GetMethod(Name, Any).Invoke(O, Args);
+        }
+
+        // Shows Form1 and opens a file as File > Open file does
+        internal static Form1 Open(string Name)
+        {
+            Form1 F = new Form1();
+            F.Show();
+            Call(F, "LoadFile", Path.Combine("data", Name));
+            return F;
+        }
+
+        // The node at a path of node texts below the document node, as "Main document/Section 0"
+        internal static TreeNode Node(Form1 F, string NodePath)
+        {
+            TreeNode N = Get<TreeView>(F, "TreeView1").Nodes[0];
+            foreach (string Part in NodePath.Split(new[] { '/' }, System.StringSplitOptions.RemoveEmptyEntries))
+                N = N.Nodes.Cast<TreeNode>().First(C => C.Text == Part);
+            return N;
+        }
+
+        // Selects a node as a click does and answers the properties pane
+        internal static string Select(Form1 F, string NodePath)
+        {
+            Get<TreeView>(F, "TreeView1").SelectedNode = Node(F, NodePath);
+            return Text(F, "PropsRTB");
+        }
+
+        internal static string Text(Form1 F, string Control)
+        {
+            return Get<Control>(F, Control).Text;
+        }
+
+        // A key pressed in the tree
+        internal static void Key(Form1 F, Keys K)
+        {
+            typeof(Control).GetMethod("OnKeyDown", Any).Invoke(Get<TreeView>(F, "TreeView1"), new object[] { new KeyEventArgs(K) });
         }
     }
 }
