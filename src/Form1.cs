@@ -784,7 +784,7 @@ namespace Doc_Tree_Viewer
                 AppendLine("Font\t\t\t:  " + TS.FontName);
                 AppendLine("Font size\t\t\t:  " + TS.FontSize);
                 AppendLine("Text color\t\t\t:  " + GetColorHex(TS.TextColor));
-                AppendLine("Back color\t\t:  " + GetColorHex(BackColor));
+                AppendLine("Back color\t\t:  " + GetColorHex(TS.BackColor));
                 AppendLine("Highlight color\t\t:  " + GetColorHex(TS.HighlightColor));
                 AppendLine("Text effect\t\t:  " + FS.TextEffect);
 
@@ -1337,7 +1337,7 @@ namespace Doc_Tree_Viewer
             if (N != null && N.Tag is Paragraph)
             {
                 Paragraph P = (Paragraph)N.Tag;
-                AddNode(N, "Textrun " + P.Textruns.Count, new Textrun(""), 0);
+                P.Textruns.Add((Textrun)AddNode(N, "Textrun " + P.Textruns.Count, new Textrun(""), 0).Tag);
             }
         }
 

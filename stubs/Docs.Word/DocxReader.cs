@@ -514,6 +514,7 @@ namespace Docs.Word
                 FS.UnderlineColor = Hex(RP.Underline.Color?.Value);
             }
             TS.TextColor = Hex(RP.Color?.Val?.Value);
+            TS.BackColor = Hex(RP.Shading?.Fill?.Value);
             string H = RP.Highlight?.Val?.InnerText;
             if (H != null && H != "none") TS.HighlightColor = Color.FromName(Cap(H));
             string VA = RP.VerticalTextAlignment?.Val?.InnerText;

@@ -8,7 +8,6 @@ namespace Docs.Word
     {
         public static Document ReadDOC(string FN) { return null; }
         public static Document ReadRTF(string FN) { return null; }
-        public void WriteDOCX(string FN) { throw new NotSupportedException(".docx writing is not written yet"); }
         public void WriteDOC(string FN) { throw new NotSupportedException(".doc writing is not written yet"); }
         public void WriteRTF(string FN) { throw new NotSupportedException(".rtf writing is not written yet"); }
     }

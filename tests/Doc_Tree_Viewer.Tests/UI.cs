@@ -52,6 +52,22 @@ namespace Doc_Tree_Viewer.Tests
             return Get<Control>(F, Control).Text;
         }
 
+        // Every node below the document, its label without numbers, with the panes it shows when selected
+        internal static string Tree(Form1 F)
+        {
+            System.Text.StringBuilder SB = new System.Text.StringBuilder();
+            Walk(F, Get<TreeView>(F, "TreeView1").Nodes[0], SB);
+            return SB.ToString();
+        }
+
+        static void Walk(Form1 F, TreeNode N, System.Text.StringBuilder SB)
+        {
+            Get<TreeView>(F, "TreeView1").SelectedNode = N;
+            SB.AppendLine(new string(' ', N.Level) + (N.Level == 0 ? "" : new string(N.Text.Where(C => !char.IsDigit(C)).ToArray()))
+                          + "|" + Text(F, "TextRTB") + "|" + Text(F, "PropsRTB"));
+            foreach (TreeNode C in N.Nodes) Walk(F, C, SB);
+        }
+
         // A key pressed in the tree
         internal static void Key(Form1 F, Keys K)
         {
