@@ -355,40 +355,12 @@ namespace Docs.Word
 
         void AddField(TextrunList L, string Code, TextrunList Result, W.FormFieldData FD, TextStyle TS)
         {
-            Code = Code.Trim();
-            string Kind = Code.Split(' ')[0].ToUpperInvariant();
-            Textrun R = new Textrun(Result.Text) { Style = Result.Count > 0 ? Result[0].Style : TS };
-            if (Kind == "HYPERLINK")
-            {
-                R.Type = TextrunType.Hyperlink;
-                string[] Parts = Code.Split('"');
-                R.Fields.Hyperlink = new Hyperlink { Link = Parts.Length > 1 ? Parts[1] : Code.Substring(9).Trim(), Textruns = Result };
-            }
-            else if (Kind == "FORMTEXT" || Kind == "FORMCHECKBOX" || Kind == "FORMDROPDOWN")
-            {
-                FormField FF = ReadFormField(FD, Kind);
-                if (Result.Count == 0)
-                {
-                    string Item = FF.DropDown.CurrentItemIndex < FF.DropDown.DropList.Count ? FF.DropDown.DropList[FF.DropDown.CurrentItemIndex] : "";
-                    Result.Add(new Textrun(Item) { Style = TS });
-                }
-                FF.Textruns = Result;
-                R.Text = Result.Text;
-                R.Type = TextrunType.FormField;
-                R.Fields.FormField = FF;
-            }
-            else
-            {
-                R.Type = TextrunType.Field;
-                R.Fields.Field = new CommonField { Type = Kind, Instruction = Code, Textruns = Result };
-            }
-            Add(L, R);
+            Add(L, Build.Field(Code, Result, ReadFormField(FD), TS));
         }
 
-        static FormField ReadFormField(W.FormFieldData FD, string Kind)
+        static FormField ReadFormField(W.FormFieldData FD)
         {
             FormField FF = new FormField();
-            FF.Type = Kind == "FORMTEXT" ? FormFieldType.TextBox : Kind == "FORMCHECKBOX" ? FormFieldType.CheckBox : FormFieldType.DropDown;
             if (FD == null) return FF;
             FF.Name = FD.GetFirstChild<W.FormFieldName>()?.Val?.Value ?? "";
             FF.HelpText = FD.GetFirstChild<W.HelpText>()?.Val?.Value ?? "";
@@ -489,7 +461,7 @@ namespace Docs.Word
             if (IP == null) return null;
             MemoryStream MS = new MemoryStream();
             using (Stream S = IP.GetStream()) S.CopyTo(MS);
-            return Images.Decode(MS.ToArray(), IP.ContentType.Split('/').Last().Replace("x-", ""));
+            return Build.Image(MS.ToArray(), IP.ContentType.Split('/').Last().Replace("x-", ""));
         }
 
         TextStyle RunStyle(W.RunProperties RP, bool Ins, bool Del)
@@ -568,27 +540,6 @@ namespace Docs.Word
             int I;
             int.TryParse(S, out I);
             return I;
-        }
-    }
-
-    static class Images
-    {
-        // Image from the bytes of a picture; Type is its format (png, jpeg, emf, wmf, ...)
-        internal static Image Decode(byte[] Data, string Type)
-        {
-            Image IM = new Image { ImageType = Type };
-            try
-            {
-                if (Type == "emf" || Type == "wmf") IM.Metafile = new System.Drawing.Imaging.Metafile(new MemoryStream(Data));
-                else IM.Bitmap = new Bitmap(new MemoryStream(Data));
-                System.Drawing.Image I = (System.Drawing.Image)IM.Bitmap ?? IM.Metafile;
-                IM.Width = I.Width * 72f / I.HorizontalResolution;
-                IM.Height = I.Height * 72f / I.VerticalResolution;
-            }
-            catch (Exception)
-            {
-            }
-            return IM;
         }
     }
 }

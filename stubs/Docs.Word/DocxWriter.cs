@@ -68,9 +68,9 @@ namespace Docs.Word
             if (Doc.Sections.Any(S => S.Headers.DifferentEvenOdd)) St.Append(new W.EvenAndOddHeaders());
             M.AddNewPart<DocumentSettingsPart>().Settings = St;
             Pkg.PackageProperties.Revision = Pr.Revision.ToString();
-            Pkg.PackageProperties.Created = Time(Pr.TimeCreated);
-            Pkg.PackageProperties.Modified = Time(Pr.TimeRevised);
-            Pkg.PackageProperties.LastPrinted = Time(Pr.TimeLastPrinted);
+            Pkg.PackageProperties.Created = Pr.TimeCreated.Time();
+            Pkg.PackageProperties.Modified = Pr.TimeRevised.Time();
+            Pkg.PackageProperties.LastPrinted = Pr.TimeLastPrinted.Time();
             Pkg.AddExtendedFilePropertiesPart().Properties = new Ap.Properties
             {
                 ApplicationVersion = new Ap.ApplicationVersion(Pr.ApplicationVersion), Pages = new Ap.Pages(Pr.CountOfPages.ToString()),
@@ -334,12 +334,6 @@ namespace Docs.Word
         static string Hex(Color C)
         {
             return (C.ToArgb() & 0xFFFFFF).ToString("X6");
-        }
-
-        static DateTime? Time(TimeDate T)
-        {
-            if (T.Year == 0) return null;
-            return new DateTime(T.Year + 1900, T.Month, T.Day, T.Hours, T.Mins, 0, DateTimeKind.Utc);
         }
     }
 }

@@ -228,6 +228,20 @@ namespace Docs.Word
             DateTime T = D.Value;
             return new TimeDate { Year = T.Year - 1900, Month = T.Month, Day = T.Day, Hours = T.Hour, Mins = T.Minute };
         }
+        // A DTTM packs the minutes, hours, day, month and year since 1900 in bits
+        internal static TimeDate Dttm(int V)
+        {
+            return new TimeDate { Mins = V & 63, Hours = (V >> 6) & 31, Day = (V >> 11) & 31, Month = (V >> 16) & 15, Year = (V >> 20) & 511 };
+        }
+        internal int Dttm()
+        {
+            return Mins | Hours << 6 | Day << 11 | Month << 16 | Year << 20;
+        }
+        internal DateTime? Time()
+        {
+            if (Year == 0 || Month == 0 || Day == 0) return null;
+            return new DateTime(Year + 1900, Month, Day, Hours, Mins, 0, DateTimeKind.Utc);
+        }
     }
     [Serializable]
     public class DocumentStatus

@@ -7,8 +7,6 @@ namespace Docs.Word
     public partial class Document
     {
         public static Document ReadDOC(string FN) { return null; }
-        public static Document ReadRTF(string FN) { return null; }
         public void WriteDOC(string FN) { throw new NotSupportedException(".doc writing is not written yet"); }
-        public void WriteRTF(string FN) { throw new NotSupportedException(".rtf writing is not written yet"); }
     }
 }

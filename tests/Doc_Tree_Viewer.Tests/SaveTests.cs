@@ -9,8 +9,8 @@ namespace Doc_Tree_Viewer.Tests
     {
         const string S0 = "Main document/Section 0/";
 
-        // Deletes a paragraph, a table row and a footnote with its reference, inserts a run, saves in
-        // the format of the filter, reopens, and answers the tree before saving and after reopening
+        // Deletes a paragraph, a table row and a footnote with its reference, inserts a run in .docx, saves
+        // in the format of the filter, reopens, and answers the tree before saving and after reopening
         static void EditSaveReopen(string Name, int Filter, out string Before, out string After)
         {
             string FN = Path.Combine(Path.GetTempPath(), "saved" + Path.GetExtension(Name));
@@ -22,12 +22,13 @@ namespace Doc_Tree_Viewer.Tests
                     UI.Key(F, Keys.Delete);
                 }
                 UI.Select(F, S0 + "Node 1 - Paragraph");
-                UI.Key(F, Keys.Insert);
-                Before = UI.Tree(F);
+                if (Filter == 1) UI.Key(F, Keys.Insert);
+                Before = UI.Tree(F, Filter == 1);
                 UI.Call(F, "SaveFile", FN, Filter);
                 Assert.Equal("Document is saved.", UI.Get<ToolStripStatusLabel>(F, "StripStatusLabel1").Text);
                 UI.Call(F, "LoadFile", FN);
-                After = UI.Tree(F);
+                After = UI.Tree(F, Filter == 1);
+                if (Filter != 1) Assert.Contains("Italic\t\t\t:  TRUE", UI.Select(F, S0 + "Node 0 - Paragraph/Textrun 1"));
             }
         }
 
@@ -36,6 +37,14 @@ namespace Doc_Tree_Viewer.Tests
         {
             string Before, After;
             EditSaveReopen("saved.docx", 1, out Before, out After);
+            Assert.Equal(Before, After);
+        }
+
+        [Fact]
+        public void SaveRtfKeepsTheEditedTree()
+        {
+            string Before, After;
+            EditSaveReopen("saved.rtf", 3, out Before, out After);
             Assert.Equal(Before, After);
         }
 

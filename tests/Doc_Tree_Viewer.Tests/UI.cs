@@ -52,20 +52,21 @@ namespace Doc_Tree_Viewer.Tests
             return Get<Control>(F, Control).Text;
         }
 
-        // Every node below the document, its label without numbers, with the panes it shows when selected
-        internal static string Tree(Form1 F)
+        // Every node below the document, its label without numbers, with the text it shows when selected
+        // and, with Props, its properties
+        internal static string Tree(Form1 F, bool Props)
         {
             System.Text.StringBuilder SB = new System.Text.StringBuilder();
-            Walk(F, Get<TreeView>(F, "TreeView1").Nodes[0], SB);
+            Walk(F, Get<TreeView>(F, "TreeView1").Nodes[0], SB, Props);
             return SB.ToString();
         }
 
-        static void Walk(Form1 F, TreeNode N, System.Text.StringBuilder SB)
+        static void Walk(Form1 F, TreeNode N, System.Text.StringBuilder SB, bool Props)
         {
             Get<TreeView>(F, "TreeView1").SelectedNode = N;
             SB.AppendLine(new string(' ', N.Level) + (N.Level == 0 ? "" : new string(N.Text.Where(C => !char.IsDigit(C)).ToArray()))
-                          + "|" + Text(F, "TextRTB") + "|" + Text(F, "PropsRTB"));
-            foreach (TreeNode C in N.Nodes) Walk(F, C, SB);
+                          + "|" + Text(F, "TextRTB") + "|" + (Props ? Text(F, "PropsRTB") : ""));
+            foreach (TreeNode C in N.Nodes) Walk(F, C, SB, Props);
         }
 
         // A key pressed in the tree
