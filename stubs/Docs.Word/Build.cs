@@ -1,5 +1,6 @@
 // Replacement of the Docs.Word document component, which can't be had: what the readers share.
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 
@@ -56,6 +57,89 @@ namespace Docs.Word
             {
             }
             return IM;
+        }
+    }
+
+    // Builds the stories of a reader from runs, paragraphs that end at a table level, and ends of cells and rows
+    class StoryBuilder
+    {
+        protected class TableCtx
+        {
+            public Table T;
+            public Row Row;
+            public Cell Cell;
+        }
+        // Where paragraphs go: the body, a header, a note or a text box, with its open tables
+        protected class Story
+        {
+            public NodeList Nodes;
+            public BasicSectionList Boxes;
+            public int Kind;
+            public List<TableCtx> Tables = new List<TableCtx>();
+            public Paragraph Par;
+        }
+
+        protected Document Doc = new Document();
+        protected Story Cur;
+        protected TextrunList Target;
+        protected Textrun LastRun;
+
+        // Adds a run to the open paragraph, or to the field result being read
+        protected Textrun Add(Textrun R)
+        {
+            if (Target == null && Cur.Par == null) Cur.Par = new Paragraph();
+            (Target ?? Cur.Par.Textruns).Add(R);
+            LastRun = null;
+            return R;
+        }
+
+        protected void EndPar(int StyleIndex, int Level)
+        {
+            Paragraph PG = Cur.Par ?? new Paragraph();
+            PG.Style.StyleIndex = StyleIndex;
+            PG.Style.TableLevel = Level;
+            PG.Style.isInTable = Level > 0;
+            Container(Level).Add(PG);
+            Cur.Par = null;
+            LastRun = null;
+        }
+
+        // The nodes of the story, or of the open cell of the table at that level, opening tables as needed
+        protected NodeList Container(int L)
+        {
+            List<TableCtx> T = Cur.Tables;
+            if (T.Count > L) T.RemoveRange(L, T.Count - L);
+            while (T.Count < L)
+            {
+                TableCtx X = new TableCtx { T = new Table { Depth = T.Count + 1 } };
+                (T.Count == 0 ? Cur.Nodes : Cell(T[T.Count - 1]).Nodes).Add(X.T);
+                T.Add(X);
+            }
+            return L == 0 ? Cur.Nodes : Cell(T[L - 1]).Nodes;
+        }
+
+        static Cell Cell(TableCtx X)
+        {
+            if (X.Row == null) X.T.Rows.Add(X.Row = new Row());
+            if (X.Cell == null) X.Row.Cells.Add(X.Cell = new Cell());
+            return X.Cell;
+        }
+
+        protected void EndCell(int L)
+        {
+            if (Cur.Tables.Count >= L && L > 0) Cur.Tables[L - 1].Cell = null;
+        }
+
+        // Ends the row of the table at level L; CellX holds the right edges of its cells
+        protected void EndRow(int L, int Height, List<int> CellX)
+        {
+            if (Cur.Tables.Count < L || L < 1 || Cur.Tables[L - 1].Row == null) return;
+            TableCtx X = Cur.Tables[L - 1];
+            for (int i = 0; CellX != null && i < X.Row.Cells.Count && i < CellX.Count; i++)
+                X.Row.Cells[i].Style.Width = new TableWidth { Width = CellX[i] - (i > 0 ? CellX[i - 1] : 0), Type = WidthType.Dxa };
+            X.Row.Style.Height = Height;
+            X.Row = null;
+            X.Cell = null;
         }
     }
 }

@@ -30,7 +30,7 @@ namespace Docs.Word
         public int? Param;
     }
 
-    class RtfReader
+    class RtfReader : StoryBuilder
     {
         // Character formatting of a group, copied into the groups inside it
         struct Chr
@@ -45,32 +45,13 @@ namespace Docs.Word
             public int S, Itap;
             public bool InTbl;
         }
-        class TableCtx
-        {
-            public Table T;
-            public Row Row;
-            public Cell Cell;
-        }
-        // Where paragraphs go: the body, a header, a note or a text box, with its open tables
-        class Story
-        {
-            public NodeList Nodes;
-            public BasicSectionList Boxes;
-            public int Kind;
-            public List<TableCtx> Tables = new List<TableCtx>();
-            public Paragraph Par;
-        }
-
-        Document Doc = new Document();
         Encoding Enc = Encoding.GetEncoding(1252);
         Dictionary<int, string> Fonts = new Dictionary<int, string>();
         List<Color> Colors = new List<Color>();
         Dictionary<int, List<int>> CellX = new Dictionary<int, List<int>>();
         Dictionary<int, int> RowH = new Dictionary<int, int>();
-        Story Cur;
         Section Sec;
-        TextrunList Target;
-        Textrun LastRun, PendingRef;
+        Textrun PendingRef;
         Chr LastChr;
         int DefLevel = 1, PaperW, PaperH, ML, MR, MT, MB;
         bool Nested, FacingP;
@@ -444,14 +425,6 @@ namespace Docs.Word
             return R;
         }
 
-        Textrun Add(Textrun R)
-        {
-            if (Target == null && Cur.Par == null) Cur.Par = new Paragraph();
-            (Target ?? Cur.Par.Textruns).Add(R);
-            LastRun = null;
-            return R;
-        }
-
         static int Level(Par P)
         {
             return P.Itap > 0 ? P.Itap : P.InTbl ? 1 : 0;
@@ -459,50 +432,16 @@ namespace Docs.Word
 
         void EndPar(Par P)
         {
-            Paragraph PG = Cur.Par ?? new Paragraph();
-            ParagraphStyle PS = PG.Style;
-            PS.StyleIndex = P.S;
-            PS.TableLevel = Level(P);
-            PS.isInTable = PS.TableLevel > 0;
-            Container(PS.TableLevel).Add(PG);
-            Cur.Par = null;
-            LastRun = null;
-        }
-
-        // The nodes of the body, or of the open cell of the table at that level, opening tables as needed
-        NodeList Container(int L)
-        {
-            List<TableCtx> T = Cur.Tables;
-            if (T.Count > L) T.RemoveRange(L, T.Count - L);
-            while (T.Count < L)
-            {
-                TableCtx X = new TableCtx { T = new Table { Depth = T.Count + 1 } };
-                (T.Count == 0 ? Cur.Nodes : Cell(T[T.Count - 1]).Nodes).Add(X.T);
-                T.Add(X);
-            }
-            return L == 0 ? Cur.Nodes : Cell(T[L - 1]).Nodes;
-        }
-
-        static Cell Cell(TableCtx X)
-        {
-            if (X.Row == null) X.T.Rows.Add(X.Row = new Row());
-            if (X.Cell == null) X.Row.Cells.Add(X.Cell = new Cell());
-            return X.Cell;
+            EndPar(P.S, Level(P));
         }
 
         void EndRow(int L)
         {
-            if (Cur.Tables.Count < L || Cur.Tables[L - 1].Row == null) return;
-            TableCtx X = Cur.Tables[L - 1];
             List<int> CX;
-            if (CellX.TryGetValue(L, out CX))
-                for (int i = 0; i < X.Row.Cells.Count && i < CX.Count; i++)
-                    X.Row.Cells[i].Style.Width = new TableWidth { Width = CX[i] - (i > 0 ? CX[i - 1] : 0), Type = WidthType.Dxa };
             int H;
+            CellX.TryGetValue(L, out CX);
             RowH.TryGetValue(L, out H);
-            X.Row.Style.Height = H;
-            X.Row = null;
-            X.Cell = null;
+            EndRow(L, H, CX);
         }
 
         void Word(RtfWord W, ref Chr C, ref Par P)
@@ -535,8 +474,8 @@ namespace Docs.Word
                 case "intbl": P.InTbl = true; break;
                 case "itap": P.Itap = V; break;
                 case "par": EndPar(P); break;
-                case "cell": EndPar(P); Close(1); break;
-                case "nestcell": EndPar(P); Close(Level(P)); break;
+                case "cell": EndPar(P); EndCell(1); break;
+                case "nestcell": EndPar(P); EndCell(Level(P)); break;
                 case "row": EndRow(1); break;
                 case "nestrow": EndRow(DefLevel); break;
                 case "trowd":
@@ -589,11 +528,6 @@ namespace Docs.Word
                 case "deftab": Doc.Properties.DefTabStopInterval = V; break;
                 case "viewscale": Doc.Properties.Zoom = V; break;
             }
-        }
-
-        void Close(int L)
-        {
-            if (Cur.Tables.Count >= L && L > 0) Cur.Tables[L - 1].Cell = null;
         }
     }
 }

@@ -9,20 +9,15 @@ namespace Doc_Tree_Viewer.Tests
     {
         const string S0 = "Main document/Section 0/";
 
-        static string[] Kids(Form1 F, string NodePath)
-        {
-            return UI.Node(F, NodePath).Nodes.Cast<TreeNode>().Select(N => N.Text).ToArray();
-        }
-
         [Fact]
         public void OpenRtfShowsTheTree()
         {
             using (Form1 F = UI.Open("sample.rtf"))
             {
                 Assert.Equal(new[] { "Headers & Footers", "Node 0 - Paragraph", "Node 1 - Paragraph", "Node 2 - Paragraph", "Node 3 - Paragraph",
-                    "Node 4 - Paragraph", "Node 5 - Table", "Node 6 - Paragraph", "Node 7 - Paragraph", "Node 8 - Paragraph" }, Kids(F, "Main document/Section 0"));
-                Assert.Equal(new[] { "Header - Odd page", "Footer - Odd page" }, Kids(F, S0 + "Headers & Footers"));
-                Assert.Equal(new[] { "Textrun 0", "Line Break 1", "Textrun 2" }, Kids(F, S0 + "Node 8 - Paragraph"));
+                    "Node 4 - Paragraph", "Node 5 - Table", "Node 6 - Paragraph", "Node 7 - Paragraph", "Node 8 - Paragraph" }, UI.Kids(F, "Main document/Section 0"));
+                Assert.Equal(new[] { "Header - Odd page", "Footer - Odd page" }, UI.Kids(F, S0 + "Headers & Footers"));
+                Assert.Equal(new[] { "Textrun 0", "Line Break 1", "Textrun 2" }, UI.Kids(F, S0 + "Node 8 - Paragraph"));
                 Assert.Contains("Paragraph style name\t:  heading 1", UI.Select(F, S0 + "Node 0 - Paragraph"));
                 string R = UI.Select(F, S0 + "Node 1 - Paragraph/Textrun 1");
                 Assert.Contains("Font\t\t\t:  Times New Roman", R);

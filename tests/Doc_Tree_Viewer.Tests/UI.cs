@@ -40,6 +40,11 @@ namespace Doc_Tree_Viewer.Tests
             return N;
         }
 
+        internal static string[] Kids(Form1 F, string NodePath)
+        {
+            return Node(F, NodePath).Nodes.Cast<TreeNode>().Select(N => N.Text).ToArray();
+        }
+
         // Selects a node as a click does and answers the properties pane
         internal static string Select(Form1 F, string NodePath)
         {
