@@ -93,7 +93,7 @@ namespace Docs.Word
             return R;
         }
 
-        protected void EndPar(int StyleIndex, int Level)
+        protected Paragraph EndPar(int StyleIndex, int Level)
         {
             Paragraph PG = Cur.Par ?? new Paragraph();
             PG.Style.StyleIndex = StyleIndex;
@@ -102,6 +102,7 @@ namespace Docs.Word
             Container(Level).Add(PG);
             Cur.Par = null;
             LastRun = null;
+            return PG;
         }
 
         // The nodes of the story, or of the open cell of the table at that level, opening tables as needed

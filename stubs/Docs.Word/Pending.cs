@@ -6,7 +6,6 @@ namespace Docs.Word
 {
     public partial class Document
     {
-        public static Document ReadDOC(string FN) { return null; }
         public void WriteDOC(string FN) { throw new NotSupportedException(".doc writing is not written yet"); }
     }
 }
