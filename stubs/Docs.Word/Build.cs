@@ -3,11 +3,14 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 
 namespace Docs.Word
 {
     static class Build
     {
+        internal static readonly string[] FormKinds = { "FORMTEXT", "FORMCHECKBOX", "FORMDROPDOWN" };
+
         // The run of a field from its instruction and result runs; FF holds the form field data
         internal static Textrun Field(string Code, TextrunList Result, FormField FF, TextStyle TS)
         {
@@ -20,9 +23,9 @@ namespace Docs.Word
                 string[] Parts = Code.Split('"');
                 R.Fields.Hyperlink = new Hyperlink { Link = Parts.Length > 1 ? Parts[1] : Code.Substring(9).Trim(), Textruns = Result };
             }
-            else if (Kind == "FORMTEXT" || Kind == "FORMCHECKBOX" || Kind == "FORMDROPDOWN")
+            else if (FormKinds.Contains(Kind))
             {
-                FF.Type = Kind == "FORMTEXT" ? FormFieldType.TextBox : Kind == "FORMCHECKBOX" ? FormFieldType.CheckBox : FormFieldType.DropDown;
+                FF.Type = (FormFieldType)Array.IndexOf(FormKinds, Kind);
                 if (Result.Count == 0)
                 {
                     string Item = FF.DropDown.CurrentItemIndex < FF.DropDown.DropList.Count ? FF.DropDown.DropList[FF.DropDown.CurrentItemIndex] : "";
@@ -39,6 +42,15 @@ namespace Docs.Word
                 R.Fields.Field = new CommonField { Type = Kind, Instruction = Code, Textruns = Result };
             }
             return R;
+        }
+
+        // The state of a check box or drop-down from its result and default, where a result of 25 is none
+        internal static void Choice(FormField FF, int Res, int Def)
+        {
+            FF.CheckBox.DefaultState = Def != 0;
+            FF.CheckBox.Checked = Res == 25 ? Def != 0 : Res != 0;
+            FF.DropDown.DefaultItemIndex = Def;
+            FF.DropDown.CurrentItemIndex = Res == 25 ? Def : Res;
         }
 
         // Image from the bytes of a picture; Type is its format (png, jpeg, emf, wmf, ...)
@@ -73,7 +85,6 @@ namespace Docs.Word
         protected class Story
         {
             public NodeList Nodes;
-            public BasicSectionList Boxes;
             public int Kind;
             public List<TableCtx> Tables = new List<TableCtx>();
             public Paragraph Par;

@@ -7,6 +7,7 @@ using System.IO.Compression;
 using System.Linq;
 using System.Text;
 using OpenMcdf;
+using Sprm = System.Collections.Generic.KeyValuePair<int, int>;
 
 namespace Docs.Word
 {
@@ -55,6 +56,8 @@ namespace Docs.Word
         HashSet<int> SectionEnds;
         Dictionary<int, int> FtnRefs, EdnRefs, AtnRefs;
 
+        // Operand sizes of sprms by their spra, 0 for variable
+        static readonly int[] Sizes = { 1, 1, 2, 4, 2, 2, 0, 3 };
         static int U16(byte[] B, int O) { return BitConverter.ToUInt16(B, O); }
         static int I32(byte[] B, int O) { return BitConverter.ToInt32(B, O); }
         int Fc(int I) { return I32(W, Fc0 + I * 8); }
@@ -80,15 +83,15 @@ namespace Docs.Word
         }
 
         // Each sprm of a grpprl with the offset of its operand
-        static IEnumerable<KeyValuePair<int, int>> Sprms(byte[] G)
+        static IEnumerable<Sprm> Sprms(byte[] G)
         {
             for (int i = 0; i + 2 <= G.Length;)
             {
-                int Op = U16(G, i), Size = new[] { 1, 1, 2, 4, 2, 2, 0, 3 }[Op >> 13];
+                int Op = U16(G, i), Size = Sizes[Op >> 13];
                 i += 2;
                 if (Size == 0) Size = Op == 0xD608 || Op == 0xD606 ? U16(G, i) + 1 : G[i] + 1;
                 if (i + Size > G.Length) yield break;
-                yield return new KeyValuePair<int, int>(Op, i);
+                yield return new Sprm(Op, i);
                 i += Size;
             }
         }
@@ -106,7 +109,8 @@ namespace Docs.Word
             {
                 W = Stream(R, "WordDocument");
                 T = Stream(R, (U16(W, 0xA) & 0x200) != 0 ? "1Table" : "0Table");
-                try { D = Stream(R, "Data"); } catch (Exception) { D = new byte[0]; }
+                CfbStream S;
+                D = R.TryOpenStream("Data", out S) ? Stream(R, "Data") : new byte[0];
             }
             Lw = 34 + U16(W, 32) * 2 + 2;
             Fc0 = Lw + U16(W, Lw - 2) * 4 + 2;
@@ -187,7 +191,7 @@ namespace Docs.Word
             int[] Sed = Plc(6, 12, out Dat);
             SectionEnds = new HashSet<int>(Sed.Skip(1));
             Sec = new Section();
-            Cur = new Story { Nodes = Sec.Nodes, Boxes = Doc.Textboxes };
+            Cur = new Story { Nodes = Sec.Nodes };
             int[] Hdd = Plc(11, 0, out Dat);
             for (int s = 0; s < Sed.Length - 1; s++)
             {
@@ -201,7 +205,7 @@ namespace Docs.Word
                     HeadersFooters HF = h == 0 || h == 1 || h == 4 ? Sec.Headers : Sec.Footers;
                     if ((h == 0 || h == 2) && !Facing || h >= 4 && !HF.DifferentFirstPage) continue;
                     BasicSection B = h >= 4 ? HF.FirstPage : h % 2 == 0 ? HF.EvenPage : HF.OddPage;
-                    Into(B.Nodes, Doc.HeaderTextboxes, 0, Start[2] + Hdd[6 + s * 6 + h], Start[2] + Hdd[7 + s * 6 + h] - 1);
+                    Into(B.Nodes, 0, Start[2] + Hdd[6 + s * 6 + h], Start[2] + Hdd[7 + s * 6 + h] - 1);
                 }
                 Chars(Sed[s], Math.Min(Sed[s + 1], Start[1]));
                 if (s < Sed.Length - 2) Sec = new Section();
@@ -227,7 +231,7 @@ namespace Docs.Word
         {
             int[] Dat, Cps = Plc(I, I == 56 || I == 58 ? 22 : 0, out Dat);
             int[] AtnDat;
-            int[] Atn = Plc(4, 30, out AtnDat);
+            Plc(4, 30, out AtnDat);
             for (int k = 0; k + 1 < Cps.Length - (Kind == 0 ? 0 : 1); k++)
             {
                 int End = Start + Cps[k + 1] - (Kind == 0 ? 1 : 0);
@@ -245,14 +249,14 @@ namespace Docs.Word
                     if (Lcb(112) >= (k + 1) * 18) B.CommentProperties.DateTime = TimeDate.Dttm(I32(T, Fc(112) + k * 18)).Time() ?? new DateTime();
                 }
                 L.Add(B);
-                Into(B.Nodes, Doc.Textboxes, Kind, Start + Cps[k], End);
+                Into(B.Nodes, Kind, Start + Cps[k], End);
             }
         }
 
-        void Into(NodeList Nodes, BasicSectionList Boxes, int Kind, int From, int To)
+        void Into(NodeList Nodes, int Kind, int From, int To)
         {
             Story Keep = Cur;
-            Cur = new Story { Nodes = Nodes, Boxes = Boxes, Kind = Kind };
+            Cur = new Story { Nodes = Nodes, Kind = Kind };
             Chars(From, To);
             Cur = Keep;
         }
@@ -265,7 +269,7 @@ namespace Docs.Word
         void SectionProps(byte[] G)
         {
             PageSettings PS = Sec.Style.PageSettings;
-            foreach (KeyValuePair<int, int> S in Sprms(G))
+            foreach (Sprm S in Sprms(G))
             {
                 int V = G.Length - S.Value >= 2 ? (short)U16(G, S.Value) : G[S.Value];
                 switch (S.Key)
@@ -291,7 +295,7 @@ namespace Docs.Word
             TextStyle TS = P.Style = new TextStyle();
             FontStyle FS = TS.FontStyle;
             byte[] G = P.Sprms;
-            foreach (KeyValuePair<int, int> S in Sprms(G))
+            foreach (Sprm S in Sprms(G))
             {
                 int V = G[S.Value], V2 = G.Length - S.Value >= 2 ? U16(G, S.Value) : V;
                 bool On = V == 1 || V == 0x81;
@@ -300,7 +304,6 @@ namespace Docs.Word
                     case 0x0835: FS.Bold = On; break;
                     case 0x0836: FS.Italic = On; break;
                     case 0x0837: FS.StrikeThrough = On; break;
-                    case 0x083A: FS.SmallCaps = On; break;
                     case 0x083B: FS.AllCaps = On; break;
                     case 0x083C: FS.Hidden = On; break;
                     case 0x2A3E: FS.Underlined = V != 0; if (V != 0) FS.UnderlineStyle = "Single"; break;
@@ -309,8 +312,6 @@ namespace Docs.Word
                     case 0x4A30: TS.StyleIndex = V2; break;
                     case 0x2A48: FS.Superscript = V == 1; FS.Subscript = V == 2; break;
                     case 0x6870: if (G[S.Value + 3] == 0) TS.TextColor = Color.FromArgb(G[S.Value], G[S.Value + 1], G[S.Value + 2]); break;
-                    case 0x2A0C: if (V > 0 && V < 17) TS.HighlightColor = Color.FromName(new[] { "", "Black", "Blue", "Cyan", "Lime", "Magenta", "Red", "Yellow", "White",
-                        "DarkBlue", "DarkCyan", "Green", "DarkMagenta", "DarkRed", "Olive", "Gray", "LightGray" }[V]); break;
                     case 0xCA71: if (G[S.Value + 8] == 0) TS.BackColor = Color.FromArgb(G[S.Value + 5], G[S.Value + 6], G[S.Value + 7]); break;
                 }
             }
@@ -319,7 +320,7 @@ namespace Docs.Word
 
         static void ParStyle(ParagraphStyle PS, byte[] G)
         {
-            foreach (KeyValuePair<int, int> S in Sprms(G))
+            foreach (Sprm S in Sprms(G))
             {
                 int V = G.Length - S.Value >= 2 ? (short)U16(G, S.Value) : G[S.Value];
                 switch (S.Key)
@@ -341,8 +342,8 @@ namespace Docs.Word
 
         static int Op(Prop P, int Op, int Def)
         {
-            foreach (KeyValuePair<int, int> S in Sprms(P.Sprms))
-                if (S.Key == Op) return Op >> 13 == 3 ? I32(P.Sprms, S.Value) : Op >> 13 == 2 || Op >> 13 == 4 || Op >> 13 == 5 ? (short)U16(P.Sprms, S.Value) : P.Sprms[S.Value];
+            foreach (Sprm S in Sprms(P.Sprms))
+                if (S.Key == Op) return Sizes[Op >> 13] == 4 ? I32(P.Sprms, S.Value) : Sizes[Op >> 13] == 2 ? (short)U16(P.Sprms, S.Value) : P.Sprms[S.Value];
             return Def;
         }
 
@@ -384,7 +385,7 @@ namespace Docs.Word
                     if (Op(PP, 0x2417, 0) != 0 || Op(PP, 0x244C, 0) != 0)
                     {
                         List<int> X = null;
-                        foreach (KeyValuePair<int, int> S in Sprms(PP.Sprms).Where(S => S.Key == 0xD608))
+                        foreach (Sprm S in Sprms(PP.Sprms).Where(S => S.Key == 0xD608))
                             X = Enumerable.Range(1, PP.Sprms[S.Value + 2]).Select(I => (short)U16(PP.Sprms, S.Value + 3 + I * 2) - (short)U16(PP.Sprms, S.Value + 3)).ToList();
                         Cur.Par = null;
                         EndRow(L, Math.Abs(Op(PP, 0x9407, 0)), X);
@@ -452,10 +453,7 @@ namespace Docs.Word
                 Def = U16(D, O);
                 O += 2;
             }
-            FF.CheckBox.DefaultState = Def != 0;
-            FF.CheckBox.Checked = Res == 25 ? Def != 0 : Res != 0;
-            FF.DropDown.DefaultItemIndex = Def;
-            FF.DropDown.CurrentItemIndex = Res == 25 ? Def : Res;
+            Build.Choice(FF, Res, Def);
             string[] X = new string[5];
             for (int k = 0; k < 5; k++)
             {

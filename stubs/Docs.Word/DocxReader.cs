@@ -242,30 +242,28 @@ namespace Docs.Word
                     foreach (W.TabStop T in PP.Tabs.Elements<W.TabStop>())
                         PS.TabStops.Add(new TabStop { Position = Int(T.Position), Alignment = Cap(T.Val?.InnerText ?? "left"), Leader = Cap(T.Leader?.InnerText ?? "none") });
             }
-            ReadInline(WP, P.Textruns, false, false);
+            ReadInline(WP, P.Textruns);
             return P;
         }
 
         // Runs, hyperlinks and fields of a paragraph or hyperlink, in order
-        void ReadInline(OpenXmlElement Parent, TextrunList L, bool Ins, bool Del)
+        void ReadInline(OpenXmlElement Parent, TextrunList L)
         {
             foreach (OpenXmlElement E in Parent.ChildElements)
             {
-                if (E is W.Run) ReadRun((W.Run)E, L, Ins, Del);
-                else if (E is W.InsertedRun) ReadInline(E, L, true, Del);
-                else if (E is W.DeletedRun) ReadInline(E, L, Ins, true);
-                else if (E is W.SdtRun || E is W.SdtContentRun || E is W.CustomXmlRun) ReadInline(E, L, Ins, Del);
+                if (E is W.Run) ReadRun((W.Run)E, L);
+                else if (E is W.InsertedRun || E is W.DeletedRun || E is W.SdtRun || E is W.SdtContentRun || E is W.CustomXmlRun) ReadInline(E, L);
                 else if (E is W.SimpleField)
                 {
                     TextrunList Result = new TextrunList();
-                    ReadInline(E, Result, Ins, Del);
-                    AddField(L, ((W.SimpleField)E).Instruction?.Value ?? "", Result, null, RunStyle(null, Ins, Del));
+                    ReadInline(E, Result);
+                    AddField(L, ((W.SimpleField)E).Instruction?.Value ?? "", Result, null, RunStyle(null));
                 }
                 else if (E is W.Hyperlink)
                 {
                     W.Hyperlink WH = (W.Hyperlink)E;
                     Hyperlink H = new Hyperlink();
-                    ReadInline(E, H.Textruns, Ins, Del);
+                    ReadInline(E, H.Textruns);
                     if (WH.Id != null) H.Link = Part.HyperlinkRelationships.First(R => R.Id == WH.Id).Uri.OriginalString;
                     else
                     {
@@ -280,9 +278,9 @@ namespace Docs.Word
             }
         }
 
-        void ReadRun(W.Run R, TextrunList L, bool Ins, bool Del)
+        void ReadRun(W.Run R, TextrunList L)
         {
-            TextStyle TS = RunStyle(R.RunProperties, Ins, Del);
+            TextStyle TS = RunStyle(R.RunProperties);
             Textrun Cur = null;
             foreach (OpenXmlElement E0 in R.ChildElements)
             {
@@ -407,12 +405,6 @@ namespace Docs.Word
                     IM.Width = X.Cx / 12700f;
                     IM.Height = X.Cy / 12700f;
                 }
-                else
-                {
-                    string Style = E.Descendants<DocumentFormat.OpenXml.Vml.Shape>().FirstOrDefault()?.Style?.Value ?? "";
-                    IM.Width = Points(Style, "width:", IM.Width);
-                    IM.Height = Points(Style, "height:", IM.Height);
-                }
             }
             Textrun T;
             if (E is W.EmbeddedObject)
@@ -445,16 +437,6 @@ namespace Docs.Word
             return Found;
         }
 
-        static float Points(string Style, string Key, float Def)
-        {
-            int I = Style.IndexOf(Key);
-            if (I < 0) return Def;
-            string V = new string(Style.Substring(I + Key.Length).TakeWhile(C => char.IsDigit(C) || C == '.').ToArray());
-            float F;
-            if (!float.TryParse(V, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out F)) return Def;
-            return Style.Substring(I + Key.Length + V.Length).StartsWith("in") ? F * 72 : F;
-        }
-
         Image ReadImage(string Id)
         {
             ImagePart IP = Part.GetPartById(Id) as ImagePart;
@@ -464,9 +446,9 @@ namespace Docs.Word
             return Build.Image(MS.ToArray(), IP.ContentType.Split('/').Last().Replace("x-", ""));
         }
 
-        TextStyle RunStyle(W.RunProperties RP, bool Ins, bool Del)
+        TextStyle RunStyle(W.RunProperties RP)
         {
-            TextStyle TS = new TextStyle { isRevisionInserted = Ins, isRevisionDeleted = Del };
+            TextStyle TS = new TextStyle();
             TS.StyleIndex = StyleIndex(RP?.RunStyle?.Val, DefRunStyle);
             if (RP == null) return TS;
             FontStyle FS = TS.FontStyle;

@@ -85,7 +85,7 @@ namespace Docs.Word
             for (int i = 0; i < Doc.Sections.Count; i++)
             {
                 Section S = Doc.Sections[i];
-                Blocks(Body, S.Nodes, 0);
+                Blocks(Body, S.Nodes);
                 W.SectionProperties SP = SectPr(S);
                 if (i == Doc.Sections.Count - 1)
                 {
@@ -107,7 +107,7 @@ namespace Docs.Word
             for (int i = 0; i < L.Count; i++)
             {
                 OpenXmlCompositeElement N = Note(i);
-                Blocks(N, L[i].Nodes, 0);
+                Blocks(N, L[i].Nodes);
                 Root.Append(N);
             }
             Root.Save(P.GetStream(FileMode.Create));
@@ -125,7 +125,7 @@ namespace Docs.Word
                     OpenXmlPart P = Header ? (OpenXmlPart)Part.AddNewPart<HeaderPart>() : Part.AddNewPart<FooterPart>();
                     OpenXmlPartRootElement Root = Header ? (OpenXmlPartRootElement)new W.Header() : new W.Footer();
                     Part = P;
-                    Blocks(Root, B.Nodes, 0);
+                    Blocks(Root, B.Nodes);
                     // Header text boxes go into the first header or footer written
                     if (!HeaderBoxes) Boxes(Root, Doc.HeaderTextboxes);
                     HeaderBoxes = true;
@@ -138,14 +138,14 @@ namespace Docs.Word
             PageSettings PS = S.Style.PageSettings;
             PageMargins PM = PS.Margins;
             SP.Append(new W.PageSize { Width = (uint)PS.PageWidth, Height = (uint)PS.PageHeight,
-                Orient = PS.Orientation == "Landscape" ? W.PageOrientationValues.Landscape : W.PageOrientationValues.Portrait });
+                Orient = new W.PageOrientationValues(PS.Orientation.ToLower()) });
             SP.Append(new W.PageMargin { Top = PM.Top, Bottom = PM.Bottom, Left = (uint)PM.Left, Right = (uint)PM.Right,
                 Gutter = (uint)PM.Gutter, Header = (uint)PM.Header, Footer = (uint)PM.Footer });
             if (S.Headers.DifferentFirstPage) SP.Append(new W.TitlePage());
             return SP;
         }
 
-        void Blocks(OpenXmlElement Parent, NodeList L, int Depth)
+        void Blocks(OpenXmlElement Parent, NodeList L)
         {
             foreach (Node N in L)
                 if (N is Paragraph) Parent.Append(Par((Paragraph)N));
@@ -164,7 +164,7 @@ namespace Docs.Word
                 foreach (Cell C in R.Cells)
                 {
                     W.TableCell WC = new W.TableCell(new W.TableCellProperties { TableCellWidth = Width<W.TableCellWidth>(C.Style.Width) });
-                    Blocks(WC, C.Nodes, 0);
+                    Blocks(WC, C.Nodes);
                     if (!(WC.LastChild is W.Paragraph)) WC.Append(new W.Paragraph());
                     WR.Append(WC);
                 }
@@ -174,7 +174,7 @@ namespace Docs.Word
 
         static T Width<T>(TableWidth TW) where T : W.TableWidthType, new()
         {
-            return new T { Width = TW.Width.ToString(), Type = TW.Type == WidthType.Dxa ? W.TableWidthUnitValues.Dxa : TW.Type == WidthType.Pct ? W.TableWidthUnitValues.Pct : W.TableWidthUnitValues.Auto };
+            return new T { Width = TW.Width.ToString(), Type = new W.TableWidthUnitValues(TW.Type.ToString().ToLower()) };
         }
 
         W.Paragraph Par(Paragraph P)
@@ -216,8 +216,7 @@ namespace Docs.Word
                 }
                 else if (R.Type == TextrunType.Field) Field(Parent, F.Field.Instruction, F.Field.Textruns, null, R.Style);
                 else if (R.Type == TextrunType.FormField)
-                    Field(Parent, F.FormField.Type == FormFieldType.TextBox ? "FORMTEXT" : F.FormField.Type == FormFieldType.CheckBox ? "FORMCHECKBOX" : "FORMDROPDOWN",
-                          F.FormField.Textruns, FFData(F.FormField), R.Style);
+                    Field(Parent, Build.FormKinds[(int)F.FormField.Type], F.FormField.Textruns, FFData(F.FormField), R.Style);
                 else if (R.Type == TextrunType.Image || R.Type == TextrunType.EmbeddedObject)
                 {
                     Image IM = R.Type == TextrunType.Image ? F.Image : F.EmbeddedObject.Image;
@@ -302,7 +301,7 @@ namespace Docs.Word
             {
                 W.Picture P = new W.Picture("<w:pict" + Ns + "><v:shape style=\"width:150pt;height:40pt\"><v:textbox/></v:shape></w:pict>");
                 W.TextBoxContent TC = new W.TextBoxContent();
-                Blocks(TC, B.Nodes, 0);
+                Blocks(TC, B.Nodes);
                 P.Descendants<DocumentFormat.OpenXml.Vml.TextBox>().First().Append(TC);
                 if (!(Parent.LastChild is W.Paragraph)) Parent.Append(new W.Paragraph());
                 Parent.LastChild.Append(new W.Run(P));

@@ -59,9 +59,8 @@ namespace Docs.Word
 
         internal Document Read(byte[] D)
         {
-            if (Encoding.ASCII.GetString(D, 0, Math.Min(5, D.Length)) != "{\\rtf") return null;
             Sec = NewSection();
-            Cur = new Story { Nodes = Sec.Nodes, Boxes = Doc.Textboxes };
+            Cur = new Story { Nodes = Sec.Nodes };
             Par P = Walk((List<object>)Tokenize(D)[0], new Chr(), new Par());
             if (Cur.Par != null) EndPar(P);
             foreach (Section S in Doc.Sections) S.Headers.DifferentEvenOdd = S.Footers.DifferentEvenOdd = FacingP;
@@ -155,12 +154,6 @@ namespace Docs.Word
             return W?.Name ?? "";
         }
 
-        static string Dest(List<object> G)
-        {
-            bool Star;
-            return Dest(G, out Star);
-        }
-
         // Text of a group, with its groups' but not their ignorable destinations' text
         static string Text(List<object> G)
         {
@@ -178,7 +171,7 @@ namespace Docs.Word
         {
             foreach (List<object> S in G.OfType<List<object>>())
             {
-                if (Dest(S) == Name) return S;
+                if (Dest(S, out _) == Name) return S;
                 List<object> X = Sub(S, Name);
                 if (X != null) return X;
             }
@@ -245,7 +238,7 @@ namespace Docs.Word
                 case "stylesheet":
                     foreach (List<object> S in G.OfType<List<object>>())
                     {
-                        int N = Param(S, "s") ?? Param(S, "cs") ?? Param(S, "ts") ?? (Dest(S) == "s" ? 0 : -1);
+                        int N = Param(S, "s") ?? Param(S, "cs") ?? Param(S, "ts") ?? (Dest(S, out _) == "s" ? 0 : -1);
                         if (N < 0) continue;
                         while (Doc.StyleSheet.Names.Count <= N) Doc.StyleSheet.Names.Add("");
                         Doc.StyleSheet.Names[N] = string.Concat(S.OfType<StringBuilder>()).Trim().TrimEnd(';');
@@ -255,7 +248,7 @@ namespace Docs.Word
                     DocProperties Pr = Doc.Properties;
                     foreach (List<object> S in G.OfType<List<object>>())
                     {
-                        string N = Dest(S);
+                        string N = Dest(S, out _);
                         int V = Param(S, N) ?? 0;
                         TimeDate T = new TimeDate { Year = Math.Max(0, (Param(S, "yr") ?? 1900) - 1900), Month = Param(S, "mo") ?? 0,
                             Day = Param(S, "dy") ?? 0, Hours = Param(S, "hr") ?? 0, Mins = Param(S, "min") ?? 0 };
@@ -272,7 +265,7 @@ namespace Docs.Word
                 case "header": case "headerl": case "headerr": case "headerf":
                 case "footer": case "footerl": case "footerr": case "footerf":
                     HeadersFooters HF = D[0] == 'h' ? Sec.Headers : Sec.Footers;
-                    Into(D.EndsWith("l") ? HF.EvenPage : D.EndsWith("f") ? HF.FirstPage : HF.OddPage, Doc.HeaderTextboxes, 0, G, C, P);
+                    Into(D.EndsWith("l") ? HF.EvenPage : D.EndsWith("f") ? HF.FirstPage : HF.OddPage, 0, G, C, P);
                     return;
                 case "footnote":
                     bool End = G.OfType<RtfWord>().Any(W => W.Name == "ftnalt");
@@ -285,7 +278,7 @@ namespace Docs.Word
                     }
                     PendingRef = null;
                     L.Add(new BasicSection());
-                    Into(L[L.Count - 1], Doc.Textboxes, End ? 2 : 1, G, C, P);
+                    Into(L[L.Count - 1], End ? 2 : 1, G, C, P);
                     return;
                 case "atnid": AtnId = Text(G).Trim(); return;
                 case "atnauthor": AtnAuthor = Text(G).Trim(); return;
@@ -294,7 +287,7 @@ namespace Docs.Word
                     List<object> Dt = Sub(G, "atndate");
                     if (Dt != null) B.CommentProperties.DateTime = TimeDate.Dttm((int)long.Parse(Text(Dt).Trim())).Time() ?? new DateTime();
                     Doc.Comments.Add(B);
-                    Into(B, Doc.Textboxes, 3, G, C, P);
+                    Into(B, 3, G, C, P);
                     return;
                 case "field": Field(G, C, P); return;
                 case "pict":
@@ -311,10 +304,6 @@ namespace Docs.Word
                     Run("\u0001", C, TextrunType.EmbeddedObject).Fields.EmbeddedObject = new EmbeddedObject { Image = IM,
                         ObjectClass = Text(Sub(G, "objclass") ?? new List<object>()).Trim(), ObjectType = G.OfType<RtfWord>().Any(W => W.Name == "objlink") ? "Link" : "Embed" };
                     return;
-                case "shptxt":
-                    Cur.Boxes.Add(new BasicSection());
-                    Into(Cur.Boxes[Cur.Boxes.Count - 1], Cur.Boxes, 0, G, C, P);
-                    return;
                 case "nesttableprops":
                     Nested = true;
                     Walk(G, C, P);
@@ -322,15 +311,15 @@ namespace Docs.Word
                     return;
                 case "nonshppict": case "shprslt": case "nonesttables": case "sp": case "fldinst": return;
             }
-            if (!Star || D == "shppict" || D == "shpinst") Walk(G, C, P);
+            if (!Star || D == "shppict") Walk(G, C, P);
         }
 
-        // Reads a group into a header, note or text box
-        void Into(BasicSection B, BasicSectionList Boxes, int Kind, List<object> G, Chr C, Par P)
+        // Reads a group into a header or note
+        void Into(BasicSection B, int Kind, List<object> G, Chr C, Par P)
         {
             Story Keep = Cur;
             TextrunList KeepTarget = Target;
-            Cur = new Story { Nodes = B.Nodes, Boxes = Boxes, Kind = Kind };
+            Cur = new Story { Nodes = B.Nodes, Kind = Kind };
             Target = null;
             LastRun = null;
             Par Q = Walk(G, C, P);
@@ -356,11 +345,8 @@ namespace Docs.Word
                 FF.TextBox.MaxLength = Param(FD, "ffmaxlen") ?? 0;
                 FF.CheckBox.AutoSize = (Param(FD, "ffsize") ?? 0) == 0;
                 FF.CheckBox.Size = Param(FD, "ffhps") ?? 0;
-                FF.CheckBox.DefaultState = Def != 0;
-                FF.CheckBox.Checked = Res == 25 ? Def != 0 : Res != 0;
-                FF.DropDown.DefaultItemIndex = Def;
-                FF.DropDown.CurrentItemIndex = Res == 25 ? Def : Res;
-                FF.DropDown.DropList.AddRange(FD.OfType<List<object>>().Where(X => Dest(X) == "ffl").Select(Text));
+                Build.Choice(FF, Res, Def);
+                FF.DropDown.DropList.AddRange(FD.OfType<List<object>>().Where(X => Dest(X, out _) == "ffl").Select(Text));
             }
             TextrunList Keep = Target;
             Target = new TextrunList();

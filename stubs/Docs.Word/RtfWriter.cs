@@ -23,7 +23,6 @@ namespace Docs.Word
         List<string> Fonts = new List<string>();
         List<Color> Colors = new List<Color> { Color.Empty };
         HashSet<int> ParaStyles;
-        bool HeaderBoxes;
 
         internal string Write()
         {
@@ -45,8 +44,6 @@ namespace Docs.Word
                 }
                 Blocks(S.Nodes, 0);
             }
-            // The model keeps no anchors of text boxes: they follow the body
-            Boxes(Doc.Textboxes);
 
             DocProperties Pr = Doc.Properties;
             StringBuilder H = new StringBuilder("{\\rtf1\\ansi\\ansicpg1252\\deff0\\uc1{\\fonttbl");
@@ -82,20 +79,7 @@ namespace Docs.Word
             if (B.Nodes.Count == 0) return;
             O.Append("{\\" + Kind + " ");
             Blocks(B.Nodes, 0);
-            // Header text boxes go into the first header or footer written
-            if (!HeaderBoxes) Boxes(Doc.HeaderTextboxes);
-            HeaderBoxes = true;
             O.Append("}");
-        }
-
-        void Boxes(BasicSectionList L)
-        {
-            foreach (BasicSection B in L)
-            {
-                O.Append("{\\shp{\\*\\shpinst{\\shptxt ");
-                Blocks(B.Nodes, 0);
-                O.Append("}}}");
-            }
         }
 
         void Blocks(NodeList L, int Level, string LastEnd = "\\par")
@@ -142,8 +126,7 @@ namespace Docs.Word
                 O.Append("{" + Chr(R.Style) + " ");
                 if (R.Type == TextrunType.Hyperlink) Field("HYPERLINK \"" + F.Hyperlink.Link + "\"", F.Hyperlink.Textruns, "");
                 else if (R.Type == TextrunType.Field) Field(F.Field.Instruction, F.Field.Textruns, "");
-                else if (R.Type == TextrunType.FormField) Field(F.FormField.Type == FormFieldType.TextBox ? "FORMTEXT" : F.FormField.Type == FormFieldType.CheckBox ? "FORMCHECKBOX" : "FORMDROPDOWN",
-                    F.FormField.Textruns, FormData(F.FormField));
+                else if (R.Type == TextrunType.FormField) Field(Build.FormKinds[(int)F.FormField.Type], F.FormField.Textruns, FormData(F.FormField));
                 else if (R.Type == TextrunType.Image) Pict(F.Image);
                 else if (R.Type == TextrunType.EmbeddedObject)
                 {
@@ -216,16 +199,8 @@ namespace Docs.Word
                 S += "\\f" + Fonts.IndexOf(TS.FontName);
             }
             S += Words("fs", (int)Math.Round(TS.FontSize * 2), "cf", ColorIndex(TS.TextColor), "highlight", ColorIndex(TS.HighlightColor), "chcbpat", ColorIndex(TS.BackColor));
-            if (FS.Bold) S += "\\b";
-            if (FS.Italic) S += "\\i";
-            if (FS.Underlined) S += "\\ul";
-            if (FS.StrikeThrough) S += "\\strike";
-            if (FS.AllCaps) S += "\\caps";
-            if (FS.SmallCaps) S += "\\scaps";
-            if (FS.Hidden) S += "\\v";
-            if (FS.Subscript) S += "\\sub";
-            if (FS.Superscript) S += "\\super";
-            return S;
+            bool[] On = { FS.Bold, FS.Italic, FS.Underlined, FS.StrikeThrough, FS.AllCaps, FS.SmallCaps, FS.Hidden, FS.Subscript, FS.Superscript };
+            return S + string.Concat("b i ul strike caps scaps v sub super".Split(' ').Where((W, I) => On[I]).Select(W => "\\" + W));
         }
 
         int ColorIndex(Color C)

@@ -52,6 +52,13 @@ namespace Doc_Tree_Viewer.Tests
             return Text(F, "PropsRTB");
         }
 
+        // Selects a node and checks that its text or properties pane shows each of Expected
+        internal static void Shows(Form1 F, string NodePath, params string[] Expected)
+        {
+            string P = Select(F, NodePath) + Text(F, "TextRTB");
+            foreach (string E in Expected) Xunit.Assert.Contains(E, P);
+        }
+
         internal static string Text(Form1 F, string Control)
         {
             return Get<Control>(F, Control).Text;
@@ -78,6 +85,12 @@ namespace Doc_Tree_Viewer.Tests
         internal static void Key(Form1 F, Keys K)
         {
             typeof(Control).GetMethod("OnKeyDown", Any).Invoke(Get<TreeView>(F, "TreeView1"), new object[] { new KeyEventArgs(K) });
+        }
+
+        internal static void Delete(Form1 F, string NodePath)
+        {
+            Select(F, NodePath);
+            Key(F, Keys.Delete);
         }
     }
 }
