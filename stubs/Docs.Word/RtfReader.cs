@@ -158,7 +158,7 @@ namespace Docs.Word
         static string Text(List<object> G)
         {
             bool Star;
-            return string.Concat(G.Select(O => O is StringBuilder ? O.ToString()
+            return G == null ? "" : string.Concat(G.Select(O => O is StringBuilder ? O.ToString()
                 : O is List<object> && Dest((List<object>)O, out Star) != null && !Star ? Text((List<object>)O) : ""));
         }
 
@@ -302,14 +302,14 @@ namespace Docs.Word
                     Image IM = Target.FirstOrDefault(X => X.Type == TextrunType.Image)?.Fields.Image;
                     Target = Keep;
                     Run("\u0001", C, TextrunType.EmbeddedObject).Fields.EmbeddedObject = new EmbeddedObject { Image = IM,
-                        ObjectClass = Text(Sub(G, "objclass") ?? new List<object>()).Trim(), ObjectType = G.OfType<RtfWord>().Any(W => W.Name == "objlink") ? "Link" : "Embed" };
+                        ObjectClass = Text(Sub(G, "objclass")).Trim(), ObjectType = G.OfType<RtfWord>().Any(W => W.Name == "objlink") ? "Link" : "Embed" };
                     return;
                 case "nesttableprops":
                     Nested = true;
                     Walk(G, C, P);
                     Nested = false;
                     return;
-                case "nonshppict": case "shprslt": case "nonesttables": case "sp": case "fldinst": return;
+                case "nonshppict": case "shprslt": case "nonesttables": case "fldinst": return;
             }
             if (!Star || D == "shppict") Walk(G, C, P);
         }
@@ -336,12 +336,12 @@ namespace Docs.Word
             if (FD != null)
             {
                 int Type = Param(FD, "fftype") ?? 0, Res = Param(FD, "ffres") ?? 25, Def = Param(FD, "ffdefres") ?? 0;
-                FF.Name = Text(Sub(FD, "ffname") ?? new List<object>());
-                FF.HelpText = Text(Sub(FD, "ffhelptext") ?? new List<object>());
-                FF.StatusText = Text(Sub(FD, "ffstattext") ?? new List<object>());
+                FF.Name = Text(Sub(FD, "ffname"));
+                FF.HelpText = Text(Sub(FD, "ffhelptext"));
+                FF.StatusText = Text(Sub(FD, "ffstattext"));
                 FF.Recalculate = FD.OfType<RtfWord>().Any(W => W.Name == "ffrecalc");
                 FF.Protected = FD.OfType<RtfWord>().Any(W => W.Name == "ffprot");
-                FF.TextBox.DefaultText = Text(Sub(FD, "ffdeftext") ?? new List<object>());
+                FF.TextBox.DefaultText = Text(Sub(FD, "ffdeftext"));
                 FF.TextBox.MaxLength = Param(FD, "ffmaxlen") ?? 0;
                 FF.CheckBox.AutoSize = (Param(FD, "ffsize") ?? 0) == 0;
                 FF.CheckBox.Size = Param(FD, "ffhps") ?? 0;
