@@ -225,8 +225,9 @@ namespace Docs.Word
                     if (!(C.Nodes.LastOrDefault() is Paragraph)) Mark(Level == 1 ? '\a' : '\r', 0, Bytes((ushort)0x2416, (byte)1, (ushort)0x6649, Level, Inner));
                 }
                 int X = 0;
+                // The cell edges, and the TC80s where they fit in an FKP page
                 byte[] Def = Bytes((byte)R.Cells.Count, (short)0, R.Cells.SelectMany(C => BitConverter.GetBytes((short)(X += C.Style.Width.Type == WidthType.Dxa ? C.Style.Width.Width : 9360 / R.Cells.Count))).ToArray(),
-                    new byte[R.Cells.Count * 20]);
+                    new byte[R.Cells.Count < 21 ? R.Cells.Count * 20 : 0]);
                 Mark(Level == 1 ? '\a' : '\r', 0, Bytes((ushort)0x2416, (byte)1, (ushort)0x6649, Level, (short)(Level == 1 ? 0x2417 : 0x244C), (byte)1,
                     (ushort)0x9407, (short)R.Style.Height, (ushort)0xD608, (short)(Def.Length + 1), Def));
             }
