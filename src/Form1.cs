@@ -24,7 +24,7 @@ namespace Doc_Tree_Viewer
         /// </summary>
         internal StringBuilder Txt;
         /// <summary>
-        /// Set by a "/doc" argument; it makes LoadFile read DSO\document.dso.
+        /// Set by a "/doc" argument; the next LoadFile reads DSO\document.dso.
         /// </summary>
         internal bool NewDocFlag;
         /// <summary>
@@ -69,8 +69,8 @@ namespace Doc_Tree_Viewer
             T.Insert(0, T[1]);
             T[0].Click += new EventHandler(aboutToolStripMenuItem4_Click);
 
-            // Nothing is loaded unless FN names an existing file.
-            if (File.Exists(FN))
+            // Loads an existing file FN, or the "/doc" document.
+            if (File.Exists(FN) || NewDocFlag)
             {
                 LoadFile(FN);                
             }
@@ -229,15 +229,15 @@ namespace Doc_Tree_Viewer
                     FileName = FN[k] + FileName;
                 }
                 // ".docx" is tested before ".doc" because ".doc" is contained in every ".docx"
-                // name. The tests are case-sensitive and match anywhere in the path. A name
+                // name. The tests ignore case and match anywhere in the path. A name
                 // matching none leaves Doc null and ends in the message below.
-                if (FN.Contains(".docx")) Doc = Document.ReadDOCX(FN);
+                if (FN.ToLower().Contains(".docx")) Doc = Document.ReadDOCX(FN);
                 else
                 {
-                    if (FN.Contains(".doc")) Doc = Document.ReadDOC(FN);
+                    if (FN.ToLower().Contains(".doc")) Doc = Document.ReadDOC(FN);
                     else
                     {
-                        if (FN.Contains(".rtf")) Doc = Document.ReadRTF(FN);
+                        if (FN.ToLower().Contains(".rtf")) Doc = Document.ReadRTF(FN);
                     }
                 }
             }
@@ -246,6 +246,7 @@ namespace Doc_Tree_Viewer
                 // With NewDocFlag the document comes from DSO\document.dso, resolved against the
                 // working directory, instead of the path in FN.
                 Tools.Read_ObjFromFile<Document>(@"DSO\document.dso", ref Doc);
+                NewDocFlag = false;
                 FileName = "Document from memory";
             }
             if (Doc == null)
@@ -1252,8 +1253,9 @@ namespace Doc_Tree_Viewer
                 // Section
                 if (N.Tag is Section)
                 {
-                    // A document keeps at least one section.
-                    if (((SectionList)P.Tag).Count > 1)
+                    // A document keeps at least one section. Headers & Footers empties its parts.
+                    if (P.Tag is Section) foreach (TreeNode C in N.Nodes) ((BasicSection)C.Tag).Nodes.Clear();
+                    else if (((SectionList)P.Tag).Count > 1)
                     {
                         ((SectionList)P.Tag).Remove((Section)N.Tag);
                     }
@@ -1277,8 +1279,8 @@ namespace Doc_Tree_Viewer
                     if (P.Tag is BasicSection) ((BasicSection)P.Tag).Nodes.Remove(PP);
                     if (P.Tag is Cell) ((Cell)P.Tag).Nodes.Remove(PP);
                 }
-                // Textrun, Field, Image
-                if (N.Tag is Textrun | N.Tag is Image | N.Tag is FormField)
+                // Any run of a paragraph
+                if (P.Tag is Paragraph)
                 {
                     // The textrun is removed at the tree node's index. This relies on
                     // ProcessParagraph adding one child per textrun in textrun order. The last
@@ -1312,9 +1314,11 @@ namespace Doc_Tree_Viewer
                 // BasicSection
                 if (N.Tag is BasicSection & !(N.Tag is Section))
                 {
-                    ((BasicSectionList)P.Tag).Remove((BasicSection)N.Tag);
+                    // A header or footer is emptied
+                    if (P.Tag is Section) ((BasicSection)N.Tag).Nodes.Clear();
+                    else ((BasicSectionList)P.Tag).Remove((BasicSection)N.Tag);
                     // Mirrors AddBasicSection, which labels an empty list " (empty)".
-                    if (((BasicSectionList)P.Tag).Count == 0)
+                    if (P.Tag is BasicSectionList && ((BasicSectionList)P.Tag).Count == 0)
                     {
                         P.Text += " (empty)";
                     }

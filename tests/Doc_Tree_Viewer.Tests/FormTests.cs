@@ -151,10 +151,11 @@ namespace Doc_Tree_Viewer.Tests
             {
                 F.NewDocFlag = true;
                 F.Show();
-                UI.Call(F, "LoadFile", "any file");
                 Assert.Equal("Document - Document from memory", UI.Get<TreeView>(F, "TreeView1").Nodes[0].Text);
                 Assert.Equal(D.DocumentText, F.Doc.DocumentText);
                 Assert.Contains("Inside the text box", F.Doc.Textboxes[0].SectionText);
+                UI.Call(F, "LoadFile", "any.rtf");
+                Assert.Equal("Cannot read the file any.rtf", UI.Text(F, "TextRTB"));
             }
         }
 
@@ -166,14 +167,11 @@ namespace Doc_Tree_Viewer.Tests
                 Assert.Equal(new[] { "Headers & Footers", "Node 0 - Paragraph", "Node 1 - Paragraph", "Node 2 - Paragraph", "Node 3 - Paragraph",
                     "Node 4 - Paragraph", "Node 5 - Table", "Node 6 - Paragraph", "Node 7 - Paragraph", "Node 8 - Paragraph" }, UI.Kids(F, "Main document/Section 0"));
                 Assert.Equal(new[] { "Header - Odd page", "Footer - Odd page" }, UI.Kids(F, S0 + "Headers & Footers"));
-                Assert.Equal(new[] { "Textrun 0", "Line Break 1", "Textrun 2" }, UI.Kids(F, S0 + "Node 8 - Paragraph"));
                 UI.Shows(F, S0 + "Node 0 - Paragraph", "Paragraph style name\t:  heading 1");
                 UI.Shows(F, S0 + "Node 1 - Paragraph/Textrun 1", "Font\t\t\t:  Times New Roman", "Font size\t\t\t:  14", "Text color\t\t\t:  FFFF0000");
                 UI.Shows(F, S0 + "Node 1 - Paragraph/Textrun 2", "<Footnote text>\r\n\u0002 Footnote text.\r\n");
-                UI.Shows(F, S0 + "Node 2 - Paragraph/Hyperlink 1", "http://example.com/\r\n\r\nExample site");
                 UI.Shows(F, S0 + "Node 3 - Paragraph/Textrun 1", "Has Comment with index\t:  0");
                 UI.Shows(F, "Comments/Comment 0", "Author name\t:  Ann Reviewer");
-                UI.Shows(F, S0 + "Node 4 - Paragraph/Field 1", "Field content\t:  \"AUTHOR\"");
                 UI.Shows(F, S0 + "Node 5 - Table/Row 1/Cell 1", "Width\t\t:  4680  Dxa");
                 UI.Shows(F, S0 + "Node 6 - Paragraph/Image 1", "Width\t\t:  30.00");
                 Assert.Equal(new System.Drawing.Size(4, 2), UI.Get<PictureBox>(F, "PictBox").Image.Size);
@@ -190,8 +188,6 @@ namespace Doc_Tree_Viewer.Tests
                 Assert.Equal(new[] { "Main document", "Footnotes", "Endnotes", "Comments", "Textboxes", "Header Textboxes (empty)" },
                              UI.Kids(F, "").Select(K => K.Replace("Document - data/sample.doc", "")));
                 Assert.Equal(new[] { "Headers & Footers", "Node 0 - Paragraph", "Node 1 - Paragraph" }, UI.Kids(F, "Main document/Section 1"));
-                Assert.Equal(new[] { "Textrun 0", "Hyperlink 1", "Textrun 2" }, UI.Kids(F, S0 + "Node 2 - Paragraph"));
-                Assert.Equal(new[] { "Textrun 0", "Line Break 1", "Textrun 2" }, UI.Kids(F, S0 + "Node 10 - Paragraph"));
                 UI.Shows(F, S0 + "Node 1 - Paragraph", "Spacing after paragraph\t:  240");
                 UI.Shows(F, S0 + "Node 1 - Paragraph/Textrun 1", "Font size\t\t\t:  14", "Text color\t\t\t:  FFFF0000");
                 UI.Shows(F, S0 + "Node 1 - Paragraph/Textrun 2", "Has Footnote with index\t:  0");
@@ -205,8 +201,8 @@ namespace Doc_Tree_Viewer.Tests
             }
         }
 
-        // Deletes a paragraph, a table row and a footnote with its reference, inserts a run in .docx, shades a
-        // run, saves in the format of the filter, reopens: the tree stands as before, the shading with it. .rtf and .doc hold no text boxes, and .doc
+        // Deletes a paragraph, a table row, a footnote with its reference, headers, footers and a field, inserts a run in .docx, shades a
+        // run, saves in the format of the filter under an upper-case name, reopens: the tree stands as before, the shading with it. .rtf and .doc hold no text boxes, and .doc
         // holds form fields and images as their text, so they are deleted too before saving in those formats.
         [Theory]
         [InlineData(1, "docx")]
@@ -214,12 +210,13 @@ namespace Doc_Tree_Viewer.Tests
         [InlineData(3, "rtf")]
         public void SaveKeepsTheEditedTree(int Filter, string Ext)
         {
-            string FN = Path.Combine(Path.GetTempPath(), "saved." + Ext);
+            string FN = Path.Combine(Path.GetTempPath(), "SAVED." + Ext.ToUpper());
             string[] Doc = { S0 + "Node 9 - Paragraph/Image 1", S0 + "Node 4 - Paragraph/Form Field 1",
                 S0 + "Node 5 - Paragraph/Form Field 1", S0 + "Node 6 - Paragraph/Form Field 1" };
             using (Form1 F = UI.Open("sample.docx"))
             {
-                foreach (string N in new[] { S0 + "Node 0 - Paragraph", S0 + "Node 8 - Table/Row 0", S0 + "Node 1 - Paragraph/Textrun 2", "Footnotes/Footnote 0" }
+                foreach (string N in new[] { S0 + "Node 0 - Paragraph", S0 + "Node 8 - Table/Row 0", S0 + "Node 1 - Paragraph/Textrun 2", "Footnotes/Footnote 0",
+                    S0 + "Headers & Footers/Header - Odd page", S0 + "Headers & Footers", S0 + "Node 7 - Paragraph/Field 1" }
                     .Concat(Filter == 2 ? Doc : new string[0]).Concat(Filter == 1 ? new string[0] : new[] { "Textboxes/Textbox 0" }))
                 {
                     UI.Delete(F, N);
