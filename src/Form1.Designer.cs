@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-
 namespace Doc_Tree_Viewer
 {
     partial class Form1

@@ -920,8 +920,8 @@ namespace Doc_Tree_Viewer
                 // M is the larger of the height and width ratios. Above 1 the image is shrunk by
                 // M, keeping its aspect. For example, 900 by 200 in the 450 by 400 box gives M 2
                 // and a size of 450 by 100. Smaller images keep their size and are centered.
-                float M1 = ((float)S1.Height) / ((float)S2.Height);
-                float M2 = ((float)S1.Width) / ((float)S2.Width);
+                float M1 = (float)S1.Height / S2.Height;
+                float M2 = (float)S1.Width / S2.Width;
                 float M = (M1 > M2) ? M1 : M2;
                 if (M > 1f)
                     S3 = new System.Drawing.Size((int)(S1.Width / M), (int)(S1.Height / M));
